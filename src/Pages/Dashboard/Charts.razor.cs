@@ -1,0 +1,6 @@
+namespace EPortalApp.Client.Pages.Dashboard
+{
+    public partial class Charts
+    {
+    }
+}

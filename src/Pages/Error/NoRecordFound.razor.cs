@@ -1,0 +1,7 @@
+namespace EPortalApp.Client.Pages.Error
+{
+    public partial class NoRecordFound
+    {
+
+    }
+}

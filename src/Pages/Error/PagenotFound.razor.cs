@@ -1,0 +1,6 @@
+namespace EPortalApp.Client.Pages.Error
+{
+    public partial class PagenotFound
+    {
+    }
+}
