@@ -1,4 +1,5 @@
 using EPortalApp.Shared;
+using EPortalApp.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

@@ -1,6 +1,7 @@
 using EPortalApp.Shared.Models.Company;
 using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Components;
+using System.Net.Http.Json;
 
 namespace EPortalApp.Client.Pages.Dashboard
 {
