@@ -13,6 +13,7 @@ namespace EPortalApp.Shared.Services
         private readonly NavigationManager _navigation;
         private readonly MyStateService _myState;
         private HubConnection _hubConnection;
+        private SynchronizationContext _context;
 
         public event Action<string, string> OnNotificationReceived;
 
@@ -32,7 +33,20 @@ namespace EPortalApp.Shared.Services
                 .WithUrl(_navigation.ToAbsoluteUri("notificationhub?email=" + Uri.EscapeDataString(_myState.Email)))
                 .WithAutomaticReconnect()
                 .Build();
-            _hubConnection.On<string, string>("ReceiveNotification", (message, senderEmail) => OnNotificationReceived?.Invoke(message, senderEmail));
+            // Listeners re-render, so each push is raised on the context of the component that
+            // connected, where there is one.
+            _context = SynchronizationContext.Current;
+            _hubConnection.On<string, string>("ReceiveNotification", (message, senderEmail) =>
+            {
+                if (_context == null)
+                {
+                    OnNotificationReceived?.Invoke(message, senderEmail);
+                }
+                else
+                {
+                    _context.Post(_ => OnNotificationReceived?.Invoke(message, senderEmail), null);
+                }
+            });
             await _hubConnection.StartAsync();
         }
 

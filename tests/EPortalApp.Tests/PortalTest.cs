@@ -58,6 +58,15 @@ namespace EPortalApp.Tests
             await Services.GetRequiredService<UserService>().SetUserInfo(user, null);
         }
 
+        /// <summary>Waits for what happens after a request without a render, such as a navigation.</summary>
+        protected static async Task Until(Func<bool> condition, int seconds = 5)
+        {
+            for (var waited = 0; waited < seconds * 1000 && !condition(); waited += 50)
+            {
+                await Task.Delay(50);
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
@@ -79,7 +88,6 @@ namespace EPortalApp.Tests
         {
             ForceLoad = options.ForceLoad;
             Uri = ToAbsoluteUri(uri).ToString();
-            NotifyLocationChanged(false);
         }
     }
 }

@@ -1,0 +1,87 @@
+using System.Net.Http.Json;
+using Bunit;
+using EPortalApp.Client;
+using EPortalApp.Client.Shared;
+using EPortalApp.Shared.Models.Notification;
+using EPortalApp.Shared.Services;
+using Microsoft.AspNetCore.Components;
+using Xunit;
+using NotificationPage = EPortalApp.Client.Pages.Notification;
+
+namespace EPortalApp.Tests
+{
+    /// <summary>Sending notifications and the bell (jobs 9 and 10).</summary>
+    public class NotificationTests : PortalTest
+    {
+        private IRenderedComponent<MainLayout> RenderSendPage(string text, params string[] ticked)
+        {
+            SignIn("admin@eportal.test");
+            JSInterop.Setup<List<string>>("getSelectedEmails").SetResult(ticked.ToList());
+            var layout = Render<MainLayout>(p => p.Add(l => l.Body, (RenderFragment)(b =>
+            {
+                b.OpenComponent<NotificationPage>(0);
+                b.CloseComponent();
+            })));
+            layout.WaitForAssertion(() => Assert.Equal(new[] { "jane@eportal.test", "sam@eportal.test" },
+                layout.FindAll("#notificationTable tbody td:last-child").Select(td => td.TextContent)));
+            JSInterop.VerifyInvoke("initializeDataTable");
+            layout.Find("#comment").Change(text);
+            layout.Find("button.btn-secondary").Click();
+            return layout;
+        }
+
+        private Task<NotificationCount> CountOf(string email) =>
+            new HttpClient().GetFromJsonAsync<NotificationCount>(BaseUri + "api/Notification/GetUserNotificationCount/" + email);
+
+        [Fact]
+        public async Task Notification_SendsTextToTickedUsersAndClearsForm()
+        {
+            var layout = RenderSendPage("Payday moved to Friday", "jane@eportal.test");
+
+            layout.WaitForAssertion(() => JSInterop.VerifyInvoke("successAlert"));
+            JSInterop.VerifyInvoke("clearAllSelectedEmails");
+            layout.WaitForAssertion(() => Assert.Equal("", layout.Find("#comment").GetAttribute("value")));
+            Assert.Equal(1, (await CountOf("jane@eportal.test")).TotalUnreadCount);
+            Assert.Equal(0, (await CountOf("sam@eportal.test")).TotalUnreadCount);
+        }
+
+        [Theory]
+        [InlineData("", "jane@eportal.test")]
+        [InlineData("Payday moved to Friday")]
+        public async Task Notification_WithoutTextOrTick_SendsNothing(string text, params string[] ticked)
+        {
+            var layout = RenderSendPage(text, ticked);
+
+            layout.WaitForAssertion(() => JSInterop.VerifyInvoke("dangerAlert"));
+            Assert.Empty(JSInterop.Invocations["successAlert"]);
+            Assert.Equal(0, (await CountOf("jane@eportal.test")).TotalUnreadCount);
+        }
+
+        [Fact]
+        public async Task Bell_CountsLivePushListsItMarksReadAndClears()
+        {
+            SignIn("jane@eportal.test");
+            await LoadUser("jane@eportal.test");
+            var bell = Render<LoginDisplay>();
+            bell.WaitForAssertion(() => Assert.Equal("0", bell.Find(".cus-badge").TextContent));
+            var adminState = new MyStateService();
+            adminState.SetEmail("admin@eportal.test");
+            var admin = new NotificationService(Navigation, adminState);
+            await admin.NotificationInit();
+
+            Assert.True(await admin.SendMessage(new List<string> { "jane@eportal.test" }, "Payday moved to Friday"));
+
+            bell.WaitForAssertion(() => Assert.Equal("1", bell.Find(".cus-badge").TextContent));
+            bell.Find("a.nav-link").Click();
+            bell.WaitForAssertion(() => Assert.Equal("Payday moved to Friday", bell.Find(".dropdown-item h5").TextContent));
+            Assert.Equal("Sent by admin@eportal.test", bell.Find(".header-notification-text").TextContent.Trim());
+            Assert.Equal("0", bell.Find(".cus-badge").TextContent);
+            Assert.Equal(0, (await CountOf("jane@eportal.test")).TotalUnreadCount);
+
+            bell.FindAll("a").Single(a => a.TextContent == "Clear All").Click();
+
+            bell.WaitForAssertion(() => Assert.Empty(bell.FindAll(".header-notification-text")));
+            Assert.Empty(await new HttpClient().GetFromJsonAsync<List<UserNotification>>(BaseUri + "api/Notification/GetUserNotifications/jane@eportal.test"));
+        }
+    }
+}
