@@ -13,9 +13,12 @@ namespace EPortalApp.Tests
         {
             await LoadUser("jane@eportal.test");
             var form = Render<AddCompany>();
-            form.Find("input[placeholder='Company Code']").Change(code);
-            form.Find("input[placeholder='App Id']").Change(appId);
-            form.Find("form").Submit();
+            await form.InvokeAsync(() =>
+            {
+                form.Find("input[placeholder='Company Code']").Change(code);
+                form.Find("input[placeholder='App Id']").Change(appId);
+                form.Find("form").Submit();
+            });
             return form;
         }
 
@@ -47,7 +50,7 @@ namespace EPortalApp.Tests
             }
             else
             {
-                Assert.Equal("The ccode field is required.", form.Find(".error-messsage").TextContent);
+                form.WaitForAssertion(() => Assert.Equal("The ccode field is required.", form.Find(".error-messsage").TextContent));
                 Assert.Empty(JSInterop.Invocations);
             }
             Assert.Empty(JSInterop.Invocations["successAlert"]);

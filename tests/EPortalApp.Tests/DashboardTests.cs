@@ -56,13 +56,16 @@ namespace EPortalApp.Tests
             Assert.Empty(layout.FindComponents<LoginDisplay>());
             var form = layout.FindComponent<AddFirstCompany>();
 
-            form.Find("form").Submit();
-            Assert.Equal(new[] { "The CompanyName field is required.", "The Password field is required." },
-                form.FindAll(".error-messsage").Select(m => m.TextContent));
+            await form.InvokeAsync(() => form.Find("form").Submit());
+            form.WaitForAssertion(() => Assert.Equal(new[] { "The CompanyName field is required.", "The Password field is required." },
+                form.FindAll(".error-messsage").Select(m => m.TextContent)));
 
-            form.Find("input[placeholder='User ID']").Change("Globex");
-            form.Find("input[type=password]").Change("wrong");
-            form.Find("form").Submit();
+            await form.InvokeAsync(() =>
+            {
+                form.Find("input[placeholder='User ID']").Change("Globex");
+                form.Find("input[type=password]").Change("wrong");
+                form.Find("form").Submit();
+            });
             form.WaitForAssertion(() =>
             {
                 JSInterop.VerifyInvoke("dangerAlert");
@@ -70,22 +73,28 @@ namespace EPortalApp.Tests
             });
             Assert.Empty(JSInterop.Invocations["successAlert"]);
 
-            form.Find("input[type=password]").Change("globex-pass");
-            form.Find("form").Submit();
-            form.WaitForAssertion(() => JSInterop.VerifyInvoke("successAlert"));
-            Assert.Equal((BaseUri, true), (Navigation.Uri, Navigation.ForceLoad));
+            await form.InvokeAsync(() =>
+            {
+                form.Find("input[type=password]").Change("globex-pass");
+                form.Find("form").Submit();
+            });
+            form.WaitForAssertion(() =>
+            {
+                JSInterop.VerifyInvoke("successAlert");
+                Assert.Equal((BaseUri, true), (Navigation.Uri, Navigation.ForceLoad));
+            });
             var user = await new HttpClient().GetFromJsonAsync<UserMsg>(BaseUri + "api/User/sam@eportal.test");
             Assert.Equal("GLOBEX", Assert.Single(user.userComps).ccode);
         }
 
         [Fact]
-        public void CompanyMenu_SwitchesActiveCompanyAndWelcome()
+        public async Task CompanyMenu_SwitchesActiveCompanyAndWelcome()
         {
             var layout = RenderDashboard("jane@eportal.test");
-            layout.WaitForAssertion(() => layout.Find(".welcome-message"));
+            layout.WaitForAssertion(() => Assert.StartsWith("Welcome to Demo", layout.Find(".welcome-message").TextContent));
             Navigation.NavigateTo("reports");
 
-            layout.FindAll(".dropdown-company button.dropdown-item").Single(b => b.TextContent == "ACME").Click();
+            await layout.InvokeAsync(() => layout.FindAll(".dropdown-company button.dropdown-item").Single(b => b.TextContent == "ACME").Click());
 
             layout.WaitForAssertion(() => Assert.Equal("Welcome to Acme Payroll. Your pay, on time.", layout.Find(".welcome-message").TextContent));
             Assert.Equal(("ACME", 2), (MyState.CompCode.ccode, MyState.CompCode.appid));

@@ -4,7 +4,7 @@ using EPortalApp.Client;
 using EPortalApp.Client.Shared;
 using EPortalApp.Shared.Models.Notification;
 using EPortalApp.Shared.Services;
-using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using NotificationPage = EPortalApp.Client.Pages.Notification;
 
@@ -13,21 +13,23 @@ namespace EPortalApp.Tests
     /// <summary>Sending notifications and the bell (jobs 9 and 10).</summary>
     public class NotificationTests : PortalTest
     {
-        private IRenderedComponent<MainLayout> RenderSendPage(string text, params string[] ticked)
+        private async Task<IRenderedComponent<NotificationPage>> RenderSendPage(string text, params string[] ticked)
         {
             SignIn("admin@eportal.test");
+            await LoadUser("admin@eportal.test");
+            await Services.GetRequiredService<NotificationService>().NotificationInit();
             JSInterop.Setup<List<string>>("getSelectedEmails").SetResult(ticked.ToList());
-            var layout = Render<MainLayout>(p => p.Add(l => l.Body, (RenderFragment)(b =>
-            {
-                b.OpenComponent<NotificationPage>(0);
-                b.CloseComponent();
-            })));
-            layout.WaitForAssertion(() => Assert.Equal(new[] { "jane@eportal.test", "sam@eportal.test" },
-                layout.FindAll("#notificationTable tbody td:last-child").Select(td => td.TextContent)));
+            var page = Render<NotificationPage>();
+            page.WaitForAssertion(() => Assert.Equal(new[] { "jane@eportal.test", "sam@eportal.test" },
+                page.FindAll("#notificationTable tbody td:last-child").Select(td => td.TextContent)));
             JSInterop.VerifyInvoke("initializeDataTable");
-            layout.Find("#comment").Change(text);
-            layout.Find("button.btn-secondary").Click();
-            return layout;
+            // On the renderer's thread, no render of the page's set-up comes between finding and firing.
+            await page.InvokeAsync(() =>
+            {
+                page.Find("#comment").Change(text);
+                page.Find("button.btn-secondary").Click();
+            });
+            return page;
         }
 
         private Task<NotificationCount> CountOf(string email) =>
@@ -36,11 +38,11 @@ namespace EPortalApp.Tests
         [Fact]
         public async Task Notification_SendsTextToTickedUsersAndClearsForm()
         {
-            var layout = RenderSendPage("Payday moved to Friday", "jane@eportal.test");
+            var page = await RenderSendPage("Payday moved to Friday", "jane@eportal.test");
 
-            layout.WaitForAssertion(() => JSInterop.VerifyInvoke("successAlert"));
+            page.WaitForAssertion(() => JSInterop.VerifyInvoke("successAlert"));
             JSInterop.VerifyInvoke("clearAllSelectedEmails");
-            layout.WaitForAssertion(() => Assert.Equal("", layout.Find("#comment").GetAttribute("value")));
+            page.WaitForAssertion(() => Assert.Equal("", page.Find("#comment").GetAttribute("value")));
             Assert.Equal(1, (await CountOf("jane@eportal.test")).TotalUnreadCount);
             Assert.Equal(0, (await CountOf("sam@eportal.test")).TotalUnreadCount);
         }
@@ -50,9 +52,9 @@ namespace EPortalApp.Tests
         [InlineData("Payday moved to Friday")]
         public async Task Notification_WithoutTextOrTick_SendsNothing(string text, params string[] ticked)
         {
-            var layout = RenderSendPage(text, ticked);
+            var page = await RenderSendPage(text, ticked);
 
-            layout.WaitForAssertion(() => JSInterop.VerifyInvoke("dangerAlert"));
+            page.WaitForAssertion(() => JSInterop.VerifyInvoke("dangerAlert"));
             Assert.Empty(JSInterop.Invocations["successAlert"]);
             Assert.Equal(0, (await CountOf("jane@eportal.test")).TotalUnreadCount);
         }
@@ -62,6 +64,8 @@ namespace EPortalApp.Tests
         {
             SignIn("jane@eportal.test");
             await LoadUser("jane@eportal.test");
+            // Connected on the renderer's thread, as the bell connects it, before anything is sent.
+            await Renderer.Dispatcher.InvokeAsync(() => Services.GetRequiredService<NotificationService>().NotificationInit());
             var bell = Render<LoginDisplay>();
             bell.WaitForAssertion(() => Assert.Equal("0", bell.Find(".cus-badge").TextContent));
             var adminState = new MyStateService();
@@ -72,13 +76,13 @@ namespace EPortalApp.Tests
             Assert.True(await admin.SendMessage(new List<string> { "jane@eportal.test" }, "Payday moved to Friday"));
 
             bell.WaitForAssertion(() => Assert.Equal("1", bell.Find(".cus-badge").TextContent));
-            bell.Find("a.nav-link").Click();
+            await bell.InvokeAsync(() => bell.Find("a.nav-link").Click());
             bell.WaitForAssertion(() => Assert.Equal("Payday moved to Friday", bell.Find(".dropdown-item h5").TextContent));
             Assert.Equal("Sent by admin@eportal.test", bell.Find(".header-notification-text").TextContent.Trim());
             Assert.Equal("0", bell.Find(".cus-badge").TextContent);
             Assert.Equal(0, (await CountOf("jane@eportal.test")).TotalUnreadCount);
 
-            bell.FindAll("a").Single(a => a.TextContent == "Clear All").Click();
+            await bell.InvokeAsync(() => bell.FindAll("a").Single(a => a.TextContent == "Clear All").Click());
 
             bell.WaitForAssertion(() => Assert.Empty(bell.FindAll(".header-notification-text")));
             Assert.Empty(await new HttpClient().GetFromJsonAsync<List<UserNotification>>(BaseUri + "api/Notification/GetUserNotifications/jane@eportal.test"));

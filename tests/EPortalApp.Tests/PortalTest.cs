@@ -5,6 +5,7 @@ using EPortalApp.Client.Services;
 using EPortalApp.Server;
 using EPortalApp.Shared.Services;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -17,13 +18,15 @@ namespace EPortalApp.Tests
     /// </summary>
     public abstract class PortalTest : BunitContext
     {
-        protected readonly WebApplicationFactory<NotificationHub> Server = new WebApplicationFactory<NotificationHub>();
+        protected readonly WebApplicationFactory<NotificationHub> Server = new StandIn();
         protected readonly string BaseUri;
         protected readonly MyStateService MyState = new MyStateService();
         protected readonly TestNavigation Navigation;
 
         protected PortalTest()
         {
+            // Every test runs its own server, so an answer may take more than the default second.
+            DefaultWaitTimeout = TimeSpan.FromSeconds(10);
             Server.UseKestrel(0);
             Server.StartServer();
             BaseUri = Server.ClientOptions.BaseAddress.ToString();
@@ -72,6 +75,15 @@ namespace EPortalApp.Tests
             base.Dispose(disposing);
             Server.Dispose();
         }
+    }
+
+    /// <summary>
+    /// The backend stand-in. The hub connections the components open are still there at the end:
+    /// it waits for them one second, not thirty.
+    /// </summary>
+    public class StandIn : WebApplicationFactory<NotificationHub>
+    {
+        protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseShutdownTimeout(TimeSpan.FromSeconds(1));
     }
 
     /// <summary>Navigation at the stand-in's address, which bUnit's own manager can't take.</summary>

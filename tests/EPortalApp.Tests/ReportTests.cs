@@ -31,9 +31,12 @@ namespace EPortalApp.Tests
             var reports = await RenderReports();
             Assert.Empty(Row(reports, "Employee List").QuerySelectorAll("input"));
 
-            Row(reports, "Payroll Register").QuerySelectorAll("input")[0].Change("2024-01-01");
-            Row(reports, "Payroll Register").QuerySelectorAll("input")[1].Change("2024-01-31");
-            Row(reports, "Payroll Register").QuerySelector("button").Click();
+            await reports.InvokeAsync(() =>
+            {
+                Row(reports, "Payroll Register").QuerySelectorAll("input")[0].Change("2024-01-01");
+                Row(reports, "Payroll Register").QuerySelectorAll("input")[1].Change("2024-01-31");
+                Row(reports, "Payroll Register").QuerySelector("button").Click();
+            });
 
             await Until(() => Navigation.Uri != BaseUri);
             Assert.Equal(BaseUri + "reportview/DMO/1/Payroll Register/reports", Navigation.Uri);
@@ -48,8 +51,11 @@ namespace EPortalApp.Tests
         {
             var reports = await RenderReports();
 
-            Row(reports, "Payroll Register").QuerySelectorAll("input")[0].Change("2024-01-01");
-            Row(reports, "Payroll Register").QuerySelector("button").Click();
+            await reports.InvokeAsync(() =>
+            {
+                Row(reports, "Payroll Register").QuerySelectorAll("input")[0].Change("2024-01-01");
+                Row(reports, "Payroll Register").QuerySelector("button").Click();
+            });
 
             reports.WaitForAssertion(() => Assert.Equal("Please correct dates for view report", reports.Find("p.alert-danger").TextContent));
             Assert.Null(MyState.S3File);
@@ -61,7 +67,7 @@ namespace EPortalApp.Tests
         {
             var reports = await RenderReports(new UserComps { ccode = "NONE", appid = 9 });
 
-            Row(reports, "Employee List").QuerySelector("button").Click();
+            await reports.InvokeAsync(() => Row(reports, "Employee List").QuerySelector("button").Click());
 
             reports.WaitForAssertion(() => Assert.Equal("Unable to show report, Please contanct Admin", reports.Find("p.alert-danger").TextContent));
             Assert.Null(MyState.S3File);

@@ -35,14 +35,15 @@ namespace EPortalApp.Tests
 
             header.FindAll("a.dropdown-item").Single(a => a.TextContent.Contains("Logout")).Click();
 
-            JSInterop.VerifyInvoke("clearAuthData");
+            header.WaitForAssertion(() => JSInterop.VerifyInvoke("clearAuthData"));
             Assert.Equal(BaseUri + "v2/logout?client_id=eportal-client", Navigation.Uri);
             Assert.True(Navigation.ForceLoad);
 
             Navigation.NavigateTo(BaseUri);
-            Render<NoCompanyAddedYet>().Find("a").Click();
+            var popup = Render<NoCompanyAddedYet>();
+            popup.Find("a").Click();
 
-            JSInterop.VerifyInvoke("clearAuthData", 2);
+            popup.WaitForAssertion(() => JSInterop.VerifyInvoke("clearAuthData", 2));
             Assert.Equal(BaseUri + "v2/logout?client_id=eportal-client", Navigation.Uri);
         }
 

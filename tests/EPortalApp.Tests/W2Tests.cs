@@ -18,7 +18,7 @@ namespace EPortalApp.Tests
             var w2s = Render<W2s>();
             w2s.WaitForAssertion(() => Assert.Equal(new[] { "2024", "2023" }, w2s.FindAll("tbody td:first-child").Select(r => r.TextContent)));
 
-            w2s.FindAll("tbody tr")[0].QuerySelector("button").Click();
+            await w2s.InvokeAsync(() => w2s.FindAll("tbody tr")[0].QuerySelector("button").Click());
 
             Assert.Equal(BaseUri + "api/W2/DMO/1/jane@eportal.test/2024", MyState.S3File);
             Assert.Equal(BaseUri + "w2view/DMO/1/2024", Navigation.Uri);
