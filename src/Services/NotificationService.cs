@@ -13,7 +13,6 @@ namespace EPortalApp.Shared.Services
         private readonly NavigationManager _navigation;
         private readonly MyStateService _myState;
         private HubConnection _hubConnection;
-        private SynchronizationContext _context;
 
         public event Action<string, string> OnNotificationReceived;
 
@@ -35,16 +34,17 @@ namespace EPortalApp.Shared.Services
                 .Build();
             // Listeners re-render, so each push is raised on the context of the component that
             // connected, where there is one.
-            _context = SynchronizationContext.Current;
+            var context = SynchronizationContext.Current;
             _hubConnection.On<string, string>("ReceiveNotification", (message, senderEmail) =>
             {
-                if (_context == null)
+                void Raise() => OnNotificationReceived?.Invoke(message, senderEmail);
+                if (context == null)
                 {
-                    OnNotificationReceived?.Invoke(message, senderEmail);
+                    Raise();
                 }
                 else
                 {
-                    _context.Post(_ => OnNotificationReceived?.Invoke(message, senderEmail), null);
+                    context.Post(_ => Raise(), null);
                 }
             });
             await _hubConnection.StartAsync();

@@ -63,6 +63,8 @@ namespace EPortalApp.Server
 
         private Company FindCompany(string code, int appId) => Companies.FirstOrDefault(c => c.Code == code && c.AppId == appId);
 
+        private IEnumerable<PayRecord> RecordsOf(Company company, string email) => PayRecords.Where(r => r.Company == company?.Code && r.Email == email);
+
         /// <summary>The role and companies of a user; no role for an unknown email.</summary>
         public UserMsg GetUser(string email)
         {
@@ -143,14 +145,13 @@ namespace EPortalApp.Server
 
         /// <summary>The years in which the user has pay records at the company, newest first.</summary>
         public List<int> W2Years(string code, int appId, string email) =>
-            PayRecords.Where(r => FindCompany(code, appId)?.Code == r.Company && r.Email == email)
-                .Select(r => r.Date.Year).Distinct().OrderDescending().ToList();
+            RecordsOf(FindCompany(code, appId), email).Select(r => r.Date.Year).Distinct().OrderDescending().ToList();
 
         /// <summary>A year's W2 as a one-page PDF; null when the user has no pay record that year.</summary>
         public byte[] W2Pdf(string code, int appId, string email, int year)
         {
             var company = FindCompany(code, appId);
-            var records = PayRecords.Where(r => r.Company == company?.Code && r.Email == email && r.Date.Year == year).ToList();
+            var records = RecordsOf(company, email).Where(r => r.Date.Year == year).ToList();
             if (records.Count == 0)
             {
                 return null;
