@@ -53,6 +53,7 @@ namespace EPortalApp.Server
         public List<User> Users { get; set; }
         public List<PayRecord> PayRecords { get; set; }
         private readonly List<StoredNotification> _notifications = new List<StoredNotification>();
+        public List<PortalUser> TodoItems { get; } = new List<PortalUser>();
 
         public static PortalData Load(string path)
         {
@@ -221,6 +222,14 @@ namespace EPortalApp.Server
             {
                 _notifications.RemoveAll(n => n.To == email);
                 return true;
+            }
+        }
+
+        public void AddTodoItem(PortalUser item)
+        {
+            lock (this)
+            {
+                TodoItems.Add(item);
             }
         }
 

@@ -1,4 +1,4 @@
-// Stands in for the employee portal's backend: serves the client, its api/ calls over in-memory
+// Stands in for the employee portal's backend: serves the client, its api/ calls and POST Todo over in-memory
 // data seeded from seed.json, and the notification hub; SignIn.cs stands in for Auth0.
 using EPortalApp.Server;
 using EPortalApp.Shared;
@@ -45,6 +45,7 @@ app.MapGet("api/AllUsers", (PortalData data) => data.AllUsers());
 app.MapGet("api/Notification/GetUserNotificationCount/{email}", (string email, PortalData data) => data.NotificationCount(email));
 app.MapGet("api/Notification/GetUserNotifications/{email}", (string email, PortalData data) => data.Notifications(email));
 app.MapGet("api/Notification/ClearAll/{email}", (string email, PortalData data) => data.ClearAll(email));
+app.MapPost("Todo", (PortalUser item, PortalData data) => data.AddTodoItem(item));
 
 app.MapFallbackToFile("index.html");
 app.Run();

@@ -1,9 +1,9 @@
-using System.Net.Http.Json;
 using System.Security.Claims;
 using Bunit;
 using EPortalApp.Client.Extensions;
 using EPortalApp.Client.Services;
 using EPortalApp.Client.Shared;
+using EPortalApp.Server;
 using EPortalApp.Shared;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
@@ -43,10 +43,8 @@ namespace EPortalApp.Tests
         }
 
         [Fact]
-        public async Task TodoItemForm_PostsUserClearsFieldAndTellsParent()
+        public void TodoItemForm_PostsUserClearsFieldAndTellsParent()
         {
-            var handler = new RecordingHandler();
-            Services.AddSingleton(new HttpClient(handler) { BaseAddress = new Uri(BaseUri) });
             var added = 0;
             var form = Render<TodoItemForm>(p => p.Add(f => f.OnItemAdded, () => added++));
 
@@ -54,21 +52,8 @@ namespace EPortalApp.Tests
             form.Find("form").Submit();
 
             form.WaitForAssertion(() => Assert.Equal(1, added));
-            Assert.Equal(BaseUri + "Todo", handler.Request.RequestUri.ToString());
-            Assert.Equal("P-100", (await handler.Request.Content.ReadFromJsonAsync<PortalUser>()).Portalid);
+            Assert.Equal("P-100", Assert.Single(Server.Services.GetRequiredService<PortalData>().TodoItems).Portalid);
             Assert.Equal("", form.Find("#portalid").GetAttribute("value"));
-        }
-
-        private class RecordingHandler : HttpMessageHandler
-        {
-            public HttpRequestMessage Request { get; private set; }
-
-            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                await request.Content.LoadIntoBufferAsync();
-                Request = request;
-                return new HttpResponseMessage(System.Net.HttpStatusCode.OK);
-            }
         }
     }
 }
