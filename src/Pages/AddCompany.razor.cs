@@ -137,8 +137,15 @@ namespace EPortalApp.Client.Pages
             // whatever the model held.
             registerCompany.Email = MyState.Email;
             // The response body is read as a JSON boolean, where true means the server accepted
-            // the company code and app id.
-            bool success = await (await Http.PostAsJsonAsync("api/User/VerifyAndRegisterCompany", registerCompany)).Content.ReadFromJsonAsync<bool>();
+            // the company code and app id. A failed request or an error answer counts as false.
+            bool success = false;
+            try
+            {
+                success = await (await Http.PostAsJsonAsync("api/User/VerifyAndRegisterCompany", registerCompany)).Content.ReadFromJsonAsync<bool>();
+            }
+            catch
+            {
+            }
             StateHasChanged();
             if (success)
             {

@@ -154,8 +154,9 @@ namespace EPortalApp.Client.Pages
             // Leaves out the signed-in user's own address. The comparison is exact and
             // case-sensitive.
             allUsers = allUsers.Where(x => x.Email != MyState.Email).ToList();
-            await JSRuntime.InvokeVoidAsync("initializeDataTable");
+            // Rendered first, so the table is in the page when the script sets it up.
             StateHasChanged();
+            await JSRuntime.InvokeVoidAsync("initializeDataTable");
 
         }
         private async Task SendMessage()

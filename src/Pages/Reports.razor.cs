@@ -191,7 +191,7 @@ namespace EPortalApp.Client.Pages
                     if (repRec.StartDate != null && repRec.EndDate != null)
                     {
                         // Dates go into the path day-first, as dd-MM-yyyy.
-                        html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{id}/{repRec.ReportTitle}/{repRec.ID}/" +
+                        html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{id}/{Uri.EscapeDataString(repRec.ReportTitle)}/{repRec.ID}/" +
                                     $"{repRec.StartDate?.ToString("dd-MM-yyyy")}/{repRec.EndDate?.ToString("dd-MM-yyyy")}");
                     }
                     else
@@ -205,7 +205,7 @@ namespace EPortalApp.Client.Pages
                 }
                 else
                 {
-                    html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{id}/{repRec.ReportTitle}/{repRec.ID}");
+                    html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{id}/{Uri.EscapeDataString(repRec.ReportTitle)}/{repRec.ID}");
                 }
             }
             catch     // Tell the user something went wrong
@@ -229,7 +229,7 @@ namespace EPortalApp.Client.Pages
              StateChanged?.Invoke(this, EventArgs.Empty);
 
             // Get the href and pass it to the reportviewer
-            Navigation.NavigateTo($"/reportview/{ccode}/{id}/{repRec.ReportTitle}/reports");
+            Navigation.NavigateTo($"/reportview/{ccode}/{id}/{Uri.EscapeDataString(repRec.ReportTitle)}/reports");
         }
 
         protected async Task GetReports()

@@ -24,9 +24,9 @@ namespace EPortalApp.Client.Pages
             s3filename = MyState.S3File;
             if (cocode == null)
                 cocode = "DMO";
-            else if (appid == 0)
+            if (appid == 0)
                 appid = 1;
-            else if (year == 0)
+            if (year == 0)
                 year = 2022;
         }
 

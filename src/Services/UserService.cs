@@ -68,9 +68,9 @@ namespace EPortalApp.Client.Services
             if (userComps != null)
             {
                 _myState.SetUserComs(componentSender, userComps);
-                // The first company in the list becomes active only when none is active yet, so an
-                // earlier choice is kept.
-                if (String.IsNullOrEmpty(_myState.CompCode?.ccode))
+                // The first company in the list becomes active only when none is active yet and the
+                // list holds one, so an earlier choice is kept.
+                if (String.IsNullOrEmpty(_myState.CompCode?.ccode) && userComps.Count > 0)
                 {
                   SetActiveCompany(userComps.First(), componentSender);
                 }

@@ -26,6 +26,8 @@ namespace EPortalApp.Client.Shared
         [Inject]
         private HttpClient Http { get; set; }
 
+        private bool disposed;
+
         protected override async Task OnInitializedAsync()
         {
             // Awaits the cascaded authentication state, so this component must sit inside a
@@ -46,8 +48,12 @@ namespace EPortalApp.Client.Shared
             List<UserComps> x = await Http.GetFromJsonAsync<List<UserComps>>("api/User/" + e);
             MyState.SetUserComs(this, x);
             // The subscription comes after the fetch, so this component's own SetUserComs call is
-            // not echoed back to it, and a failed fetch leaves it unsubscribed.
-            MyState.UserComsChanged += UserComsChanged;
+            // not echoed back to it, and a failed fetch, or a dispose while it ran, leaves it
+            // unsubscribed.
+            if (!disposed)
+            {
+                MyState.UserComsChanged += UserComsChanged;
+            }
         }
 
         private void UserComsChanged(ComponentBase sender, List<UserComps> userComs)
@@ -60,6 +66,7 @@ namespace EPortalApp.Client.Shared
             // Removing a handler that was never added is harmless, so this also holds when the
             // user was anonymous.
             MyState.UserComsChanged -= UserComsChanged;
+            disposed = true;
         }
     }
 }

@@ -40,8 +40,14 @@ namespace EPortalApp.Client.Shared
         }
         private async void AddNotificationAndCount(string message, string email,string senderEmail)
         {
-
-            await Http.GetStringAsync($"api/Notification/AddNotificationAndCount/{MyState.Email}/{message}/{senderEmail}");
+            // An async void method must not let a failed request escape: it would end the app.
+            try
+            {
+                await Http.GetStringAsync($"api/Notification/AddNotificationAndCount/{email}/{Uri.EscapeDataString(message)}/{senderEmail}");
+            }
+            catch
+            {
+            }
             StateHasChanged();
         }
         public void Dispose()
@@ -50,8 +56,15 @@ namespace EPortalApp.Client.Shared
         }
         private async void GetNotificationCount()
         {
-            NotificationCount response = await Http.GetFromJsonAsync<NotificationCount>("api/Notification/GetUserNotificationCount/" + MyState.Email);
-            userNotificationCount = response;
+            // A failed request keeps the count shown; escaping this async void, it would end the app.
+            try
+            {
+                NotificationCount response = await Http.GetFromJsonAsync<NotificationCount>("api/Notification/GetUserNotificationCount/" + MyState.Email);
+                userNotificationCount = response;
+            }
+            catch
+            {
+            }
             StateHasChanged();
         }
         protected List<UserNotification>? userNotification;
@@ -61,11 +74,19 @@ namespace EPortalApp.Client.Shared
             // The loader flag switches the dropdown body to the spinner until the list request
             // completes.
             NotificationLoader = true;
-            var response = await Http.GetFromJsonAsync<List<UserNotification>>("api/Notification/GetUserNotifications/" + MyState.Email);
-            userNotification = response;
-            // Only the local counter is zeroed, so the bell badge reads 0 after opening; no
-            // request is sent here.
-            MarkAllAsReadNotification();
+            // A failed request leaves the list and the count as they were; escaping this async
+            // void, it would end the app.
+            try
+            {
+                var response = await Http.GetFromJsonAsync<List<UserNotification>>("api/Notification/GetUserNotifications/" + MyState.Email);
+                userNotification = response;
+                // Only the local counter is zeroed, so the bell badge reads 0 after opening; no
+                // request is sent here.
+                MarkAllAsReadNotification();
+            }
+            catch
+            {
+            }
             NotificationLoader = false;
             StateHasChanged();
         }
@@ -96,9 +117,12 @@ namespace EPortalApp.Client.Shared
         protected async Task ClearAllNotifications()
         {
             var response = await Http.GetFromJsonAsync<bool>("api/Notification/ClearAll/" + MyState.Email);
-            // Setting the list to null, not to an empty list, hides the "No notification Yet"
-            // panel until the dropdown is opened again.
-            userNotification = null;
+            // Only when the server cleared them. Setting the list to null, not to an empty list,
+            // hides the "No notification Yet" panel until the dropdown is opened again.
+            if (response)
+            {
+                userNotification = null;
+            }
             StateHasChanged();
         }
     }

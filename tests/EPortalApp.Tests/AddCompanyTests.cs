@@ -9,10 +9,14 @@ namespace EPortalApp.Tests
     /// <summary>Adding a company by its code and App ID (job 5).</summary>
     public class AddCompanyTests : PortalTest
     {
-        private async Task<IRenderedComponent<AddCompany>> RenderForm(string code, string appId)
+        private async Task<IRenderedComponent<AddCompany>> RenderForm(string code, string appId, bool serverDown = false)
         {
             await LoadUser("jane@eportal.test");
             var form = Render<AddCompany>();
+            if (serverDown)
+            {
+                Server.Dispose();
+            }
             await form.InvokeAsync(() =>
             {
                 form.Find("input[placeholder='Company Code']").Change(code);
@@ -35,6 +39,16 @@ namespace EPortalApp.Tests
             Assert.Empty(JSInterop.Invocations["reloadPage"]);
             await Until(() => JSInterop.Invocations["reloadPage"].Count > 0);
             JSInterop.VerifyInvoke("reloadPage");
+        }
+
+        [Fact]
+        public async Task AddCompany_FailedRequest_ShowsErrorAndHidesLoader()
+        {
+            var form = await RenderForm("GLOBEX", "3", serverDown: true);
+
+            form.WaitForAssertion(() => JSInterop.VerifyInvoke("dangerAlert"));
+            form.WaitForAssertion(() => Assert.Empty(form.FindAll(".inner-loader")));
+            Assert.Empty(JSInterop.Invocations["successAlert"]);
         }
 
         [Theory]

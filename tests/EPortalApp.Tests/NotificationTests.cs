@@ -19,10 +19,13 @@ namespace EPortalApp.Tests
             await LoadUser("admin@eportal.test");
             await Services.GetRequiredService<NotificationService>().NotificationInit();
             JSInterop.Setup<List<string>>("getSelectedEmails").SetResult(ticked.ToList());
+            // Left unanswered until the table is seen: the script sets up a table already drawn.
+            var setUp = JSInterop.SetupVoid("initializeDataTable");
             var page = Render<NotificationPage>();
-            page.WaitForAssertion(() => Assert.Equal(new[] { "jane@eportal.test", "sam@eportal.test" },
-                page.FindAll("#notificationTable tbody td:last-child").Select(td => td.TextContent)));
-            JSInterop.VerifyInvoke("initializeDataTable");
+            await Until(() => setUp.Invocations.Count > 0);
+            Assert.Equal(new[] { "jane@eportal.test", "sam@eportal.test" },
+                page.FindAll("#notificationTable tbody td:last-child").Select(td => td.TextContent));
+            await page.InvokeAsync(() => setUp.SetVoidResult());
             // On the renderer's thread, no render of the page's set-up comes between finding and firing.
             await page.InvokeAsync(() =>
             {
@@ -57,6 +60,20 @@ namespace EPortalApp.Tests
             page.WaitForAssertion(() => JSInterop.VerifyInvoke("dangerAlert"));
             Assert.Empty(JSInterop.Invocations["successAlert"]);
             Assert.Equal(0, (await CountOf("jane@eportal.test")).TotalUnreadCount);
+        }
+
+        [Fact]
+        public async Task Bell_FailedListRequest_HidesSpinner()
+        {
+            SignIn("jane@eportal.test");
+            await LoadUser("jane@eportal.test");
+            await Services.GetRequiredService<NotificationService>().NotificationInit();
+            var bell = Render<LoginDisplay>();
+            Server.Dispose();
+
+            await bell.InvokeAsync(() => bell.Find("a.nav-link").Click());
+
+            bell.WaitForAssertion(() => Assert.Empty(bell.FindAll(".inner-loader")));
         }
 
         [Fact]

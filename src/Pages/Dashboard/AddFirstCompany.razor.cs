@@ -15,7 +15,8 @@ namespace EPortalApp.Client.Pages.Dashboard
         [Inject] private HttpClient Http { get; set; }
         /// <summary>
         /// Registers the user's first company. A true reply reloads from the root. A false reply
-        /// shows the danger alert. A non-success status shows nothing and only hides the loader.
+        /// shows the danger alert. A non-success status or a failed request shows nothing and only
+        /// hides the loader.
         /// </summary>
         private async Task VerifyAndRegisterCompany()
         {
@@ -23,21 +24,27 @@ namespace EPortalApp.Client.Pages.Dashboard
             // These two values are set here rather than bound in the form.
             companyModel.IsFirstCompany = true;
             companyModel.Email = MyState.Email;
-            var response = await Http.PostAsJsonAsync("api/Company/AddCompany", companyModel);
-            if (response.IsSuccessStatusCode)
+            try
             {
-                bool Result = await response.Content.ReadFromJsonAsync<bool>();
-                if (Result)
+                var response = await Http.PostAsJsonAsync("api/Company/AddCompany", companyModel);
+                if (response.IsSuccessStatusCode)
                 {
-                    await JsRuntime.InvokeVoidAsync("successAlert");
-                    // A full reload starts the app over, so all state is rebuilt.
-                    Navigation.NavigateTo("", forceLoad: true);
+                    bool Result = await response.Content.ReadFromJsonAsync<bool>();
+                    if (Result)
+                    {
+                        await JsRuntime.InvokeVoidAsync("successAlert");
+                        // A full reload starts the app over, so all state is rebuilt.
+                        Navigation.NavigateTo("", forceLoad: true);
 
+                    }
+                    else
+                    {
+                        await JsRuntime.InvokeVoidAsync("dangerAlert");
+                    }
                 }
-                else
-                {
-                    await JsRuntime.InvokeVoidAsync("dangerAlert");
-                }
+            }
+            catch
+            {
             }
             loader = false;
         }

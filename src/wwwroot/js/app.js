@@ -13,14 +13,13 @@ function clearAuthData() { sessionStorage.clear(); }
 // The report dates are native date inputs, which need no set-up.
 function initializeDatePicker() { }
 
-// The select-all box is listened for on the document, because the table is not yet in the page
-// when this is called.
+// Sets up the table's select-all box. The table is in the page when this is called, unless there
+// are no users to list.
 function selectAll(e) {
-    if (e.target.id === 'select-all')
-        document.querySelectorAll('.input-checkboxes-users').forEach(c => c.checked = e.target.checked);
+    document.querySelectorAll('.input-checkboxes-users').forEach(c => c.checked = e.target.checked);
 }
-function initializeDataTable() { document.addEventListener('change', selectAll); }
-function destroyDataTable() { document.removeEventListener('change', selectAll); }
+function initializeDataTable() { document.getElementById('select-all')?.addEventListener('change', selectAll); }
+function destroyDataTable() { document.getElementById('select-all')?.removeEventListener('change', selectAll); }
 function getSelectedEmails() {
     return Array.from(document.querySelectorAll('.input-checkboxes-users:checked'), c => c.value);
 }
