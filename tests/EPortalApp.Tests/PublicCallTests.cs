@@ -51,9 +51,10 @@ namespace EPortalApp.Tests
             form.Find("#portalid").Change("P-100");
             form.Find("form").Submit();
 
-            form.WaitForAssertion(() => Assert.Equal(1, added));
+            // The field is drawn empty by the render that follows the handler, after the parent was told.
+            form.WaitForAssertion(() => Assert.Equal("", form.Find("#portalid").GetAttribute("value")));
+            Assert.Equal(1, added);
             Assert.Equal("P-100", Assert.Single(Server.Services.GetRequiredService<PortalData>().TodoItems).Portalid);
-            Assert.Equal("", form.Find("#portalid").GetAttribute("value"));
         }
     }
 }
