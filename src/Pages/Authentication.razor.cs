@@ -41,7 +41,7 @@ namespace EPortalApp.Client.Pages
             // This fragment writes no markup. When it renders, it sends the browser to the
             // authority's /v2/logout endpoint with the configured client id, which ends the
             // session at the identity provider as well.
-            builder.AddAttribute(2, "LogOut", (RenderFragment)(logOut =>
+            builder.AddAttribute(2, "LogOut", (RenderFragment)(content =>
             {
                 // Both values come from the Auth0 section of configuration. If either is missing,
                 // the concatenation still runs with an empty part.

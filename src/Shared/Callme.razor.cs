@@ -32,11 +32,11 @@ namespace EPortalApp.Client.Shared
         {
             // Awaits the cascaded authentication state, so this component must sit inside a
             // provider that supplies it.
-            ClaimsPrincipal c = (await AuthState).User;
-            if (c.Identity.IsAuthenticated)
+            ClaimsPrincipal user = (await AuthState).User;
+            if (user.Identity.IsAuthenticated)
             {
                 // Anonymous users get no company list, and no subscription is made for them.
-                await SetUserInfo(c);
+                await SetUserInfo(user);
             }
         }
 
@@ -44,9 +44,8 @@ namespace EPortalApp.Client.Shared
         {
             // The "name" claim becomes part of the request path; if it is absent the request goes
             // to "api/User/" with nothing after it.
-            string e = user.FindFirst(c => c.Type == "name")?.Value;
-            List<UserComps> x = await Http.GetFromJsonAsync<List<UserComps>>("api/User/" + e);
-            MyState.SetUserComs(this, x);
+            string email = user.FindFirst(c => c.Type == "name")?.Value;
+            MyState.SetUserComs(this, await Http.GetFromJsonAsync<List<UserComps>>("api/User/" + email));
             // The subscription comes after the fetch, so this component's own SetUserComs call is
             // not echoed back to it, and a failed fetch, or a dispose while it ran, leaves it
             // unsubscribed.

@@ -49,7 +49,7 @@ namespace EPortalApp.Client.Shared
                 __builder2.AddAttribute(11, "class", "dropdown-menu dropdown-menu-end pt-0 text-center dropdown-company");
                 __builder2.AddMarkupContent(12, "<div class=\"dropdown-header bg-body-tertiary text-body-secondary fw-semibold rounded-top p-3\">Account</div>\r\n                ");
                 __builder2.OpenElement(13, "ul");
-                foreach(var Rec in MyState.UserComs)
+                foreach(var company in MyState.UserComs)
                 {
                     __builder2.OpenElement(14, "li");
                     __builder2.OpenElement(15, "a");
@@ -57,13 +57,13 @@ namespace EPortalApp.Client.Shared
                     __builder2.OpenElement(17, "button");
                     __builder2.AddAttribute(18, "class", "dropdown-item");
                     __builder2.AddAttribute(19, "type", "button");
-                    // The lambda captures the loop variable Rec; in a C# foreach each pass gets
+                    // The lambda captures the loop variable company; in a C# foreach each pass gets
                     // its own variable, so every button switches to its own company.
                     __builder2.AddAttribute(20, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, 
-                        () => SetActiveCompany(Rec)
+                        () => SetActiveCompany(company)
                     ));
                     __builder2.AddContent(21, 
-                        Rec.ccode
+                        company.ccode
                     );
                     __builder2.CloseElement();
                     __builder2.CloseElement();
