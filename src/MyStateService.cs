@@ -24,7 +24,7 @@ namespace EPortalApp.Client
 
         public void SetEmail(string email) => Email = email;
 
-        public void SetUserRoleAsync(string role) => userRole = role;
+        public void SetUserRole(string role) => userRole = role;
 
         public void SetWelcome(string welcomeMsg) => WelcomeMsg = welcomeMsg;
 
@@ -32,7 +32,7 @@ namespace EPortalApp.Client
 
         public void SetReports(ComponentBase sender, List<PortalReports> reports) => Portalreports = reports;
 
-        public void Isredirect(ComponentBase sender, bool isRedirect) => IsRedirect = isRedirect;
+        public void SetIsRedirect(ComponentBase sender, bool isRedirect) => IsRedirect = isRedirect;
 
         public void SetUserComs(ComponentBase sender, List<UserComps> userComs)
         {

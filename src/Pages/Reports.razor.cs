@@ -39,7 +39,7 @@ namespace EPortalApp.Client.Pages
 
         private List<PortalReports> reportRecs = default!;
         private string ccode;
-        private string id;
+        private string appid;
         private bool loading;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -168,7 +168,7 @@ namespace EPortalApp.Client.Pages
             // These come from shared state, so CompCode must already be filled before this page
             // loads.
             ccode = MyState.CompCode.ccode;
-            id = MyState.CompCode.appid.ToString();
+            appid = MyState.CompCode.appid.ToString();
             reportRecs = MyState.Portalreports;
         }
 
@@ -191,7 +191,7 @@ namespace EPortalApp.Client.Pages
                     if (repRec.StartDate != null && repRec.EndDate != null)
                     {
                         // Dates go into the path day-first, as dd-MM-yyyy.
-                        html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{id}/{Uri.EscapeDataString(repRec.ReportTitle)}/{repRec.ID}/" +
+                        html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{appid}/{Uri.EscapeDataString(repRec.ReportTitle)}/{repRec.ID}/" +
                                     $"{repRec.StartDate?.ToString("dd-MM-yyyy")}/{repRec.EndDate?.ToString("dd-MM-yyyy")}");
                     }
                     else
@@ -205,7 +205,7 @@ namespace EPortalApp.Client.Pages
                 }
                 else
                 {
-                    html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{id}/{Uri.EscapeDataString(repRec.ReportTitle)}/{repRec.ID}");
+                    html = await Http.GetStringAsync($"{Navigation.BaseUri}api/Reports/{ccode}/{appid}/{Uri.EscapeDataString(repRec.ReportTitle)}/{repRec.ID}");
                 }
             }
             catch     // Tell the user something went wrong
@@ -229,7 +229,7 @@ namespace EPortalApp.Client.Pages
              StateChanged?.Invoke(this, EventArgs.Empty);
 
             // Get the href and pass it to the reportviewer
-            Navigation.NavigateTo($"/reportview/{ccode}/{id}/{Uri.EscapeDataString(repRec.ReportTitle)}/reports");
+            Navigation.NavigateTo($"/reportview/{ccode}/{appid}/{Uri.EscapeDataString(repRec.ReportTitle)}/reports");
         }
 
         protected async Task GetReports()

@@ -56,14 +56,14 @@ namespace EPortalApp.Client.Services
                 _myState.SetEmail(email: email);
             }
             // A null email makes the path "api/User/" with nothing after it.
-            var request = await _httpClient.GetAsync($"api/User/" + email);
-            var response = await request.Content.ReadFromJsonAsync<UserMsg>();
-            if(string.IsNullOrEmpty(response.role))
+            var response = await _httpClient.GetAsync($"api/User/" + email);
+            var userMsg = await response.Content.ReadFromJsonAsync<UserMsg>();
+            if(string.IsNullOrEmpty(userMsg.role))
             {
                 return false;
             }
-            var userComps = response.userComps;
-            _myState.SetUserRoleAsync(response.role);
+            var userComps = userMsg.userComps;
+            _myState.SetUserRole(userMsg.role);
             //Set CompCodes into the session if it exists
             if (userComps != null)
             {

@@ -126,7 +126,7 @@ namespace EPortalApp.Client.Shared
             // reads the new company when it loads.
             MyState.SetCompCode(this, company);
             isActive = false;
-            MyState.Isredirect(this, true);
+            MyState.SetIsRedirect(this, true);
             // An empty relative URI goes to the app's base path, the start page, without forcing a
             // full reload and without replacing the history entry.
             Navigation.NavigateTo("", false, false);
