@@ -86,8 +86,7 @@ namespace EPortalApp.Client.Services
         public async Task GetCompanyWithData(ClaimsPrincipal user, ComponentBase componentSender) 
         {
             var cocode = _myState.CompCode?.ccode;
-             var  resultCompany = await _httpClient.GetFromJsonAsync<CompanyViewModel>($"api/GetCompany/"+ cocode);
-                 companyVM = resultCompany;
+             companyVM = await _httpClient.GetFromJsonAsync<CompanyViewModel>($"api/GetCompany/"+ cocode);
            
              _myState.SetWelcome(companyVM.WelcomeMsgV2);
         }

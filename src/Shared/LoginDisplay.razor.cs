@@ -59,8 +59,7 @@ namespace EPortalApp.Client.Shared
             // A failed request keeps the count shown; escaping this async void, it would end the app.
             try
             {
-                NotificationCount response = await Http.GetFromJsonAsync<NotificationCount>("api/Notification/GetUserNotificationCount/" + MyState.Email);
-                userNotificationCount = response;
+                userNotificationCount = await Http.GetFromJsonAsync<NotificationCount>("api/Notification/GetUserNotificationCount/" + MyState.Email);
             }
             catch
             {
@@ -78,8 +77,7 @@ namespace EPortalApp.Client.Shared
             // void, it would end the app.
             try
             {
-                var response = await Http.GetFromJsonAsync<List<UserNotification>>("api/Notification/GetUserNotifications/" + MyState.Email);
-                userNotification = response;
+                userNotification = await Http.GetFromJsonAsync<List<UserNotification>>("api/Notification/GetUserNotifications/" + MyState.Email);
                 // Only the local counter is zeroed, so the bell badge reads 0 after opening; no
                 // request is sent here.
                 MarkAllAsReadNotification();

@@ -29,8 +29,7 @@ namespace EPortalApp.Client.Pages.Dashboard
                 var response = await Http.PostAsJsonAsync("api/Company/AddCompany", companyModel);
                 if (response.IsSuccessStatusCode)
                 {
-                    bool Result = await response.Content.ReadFromJsonAsync<bool>();
-                    if (Result)
+                    if (await response.Content.ReadFromJsonAsync<bool>())
                     {
                         await JsRuntime.InvokeVoidAsync("successAlert");
                         // A full reload starts the app over, so all state is rebuilt.
