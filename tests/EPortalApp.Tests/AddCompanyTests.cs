@@ -6,7 +6,7 @@ using Xunit;
 
 namespace EPortalApp.Tests
 {
-    /// <summary>Adding a company by its code and App ID (job 5).</summary>
+    /// <summary>Adding a company by its code and App ID.</summary>
     public class AddCompanyTests : PortalTest
     {
         private async Task<IRenderedComponent<AddCompany>> RenderForm(string code, string appId, bool serverDown = false)

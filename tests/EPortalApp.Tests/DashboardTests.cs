@@ -11,7 +11,7 @@ using Index = EPortalApp.Client.Pages.Index;
 
 namespace EPortalApp.Tests
 {
-    /// <summary>The layout after sign-in, the dashboard and the company menu (jobs 2, 3, 4 and 6).</summary>
+    /// <summary>The layout after sign-in, the dashboard and the company menu.</summary>
     public class DashboardTests : PortalTest
     {
         private IRenderedComponent<MainLayout> RenderDashboard(string email)

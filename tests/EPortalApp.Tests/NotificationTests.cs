@@ -10,7 +10,7 @@ using NotificationPage = EPortalApp.Client.Pages.Notification;
 
 namespace EPortalApp.Tests
 {
-    /// <summary>Sending notifications and the bell (jobs 9 and 10).</summary>
+    /// <summary>Sending notifications and the bell.</summary>
     public class NotificationTests : PortalTest
     {
         private async Task<IRenderedComponent<NotificationPage>> RenderSendPage(string text, params string[] ticked)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace EPortalApp.Tests
 {
-    /// <summary>Listing and viewing reports (job 7).</summary>
+    /// <summary>Listing and viewing reports.</summary>
     public class ReportTests : PortalTest
     {
         private async Task<IRenderedComponent<Reports>> RenderReports(UserComps company = null)

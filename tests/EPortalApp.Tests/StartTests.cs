@@ -9,7 +9,7 @@ using Xunit;
 
 namespace EPortalApp.Tests
 {
-    /// <summary>Sign in and out, and the router (jobs 1 and 14).</summary>
+    /// <summary>Sign in and out, and the router.</summary>
     public class StartTests : PortalTest
     {
         [Fact]

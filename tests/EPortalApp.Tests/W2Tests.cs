@@ -7,7 +7,7 @@ using Xunit;
 
 namespace EPortalApp.Tests
 {
-    /// <summary>Listing W2 years and viewing a W2 (job 8).</summary>
+    /// <summary>Listing W2 years and viewing a W2.</summary>
     public class W2Tests : PortalTest
     {
         [Fact]
